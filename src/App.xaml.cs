@@ -98,11 +98,11 @@ namespace BrataTro
             {
                 // Only the first open sets the event, requests the profile and verifies the token.
                 // Later reconnects just log.
+                LogUtils.Log("Anchor", "信令连接");
                 if (!bInit)
                 {
                     bInit = true;
                     netInitEvent.Set();
-                    LogUtils.Log("Anchor", "信令连接");
                     AnchorPageVM.Instance.ReqPresenterInfoProfile();
                     NetService.Instance.VerifyToken(FXService.Instance.UserId());
                 }
