@@ -117,8 +117,8 @@ namespace BrataTro
         {
             if (_args == null) return;
             // Connection setup runs off the UI thread, so the 3000 ms wait below does not freeze
-            // the window.
-            Task.Run(() =>
+            // the window. It starts at the end of Init, once the identity below is set.
+            var netTask = new Task(() =>
             {
                 try
                 {
@@ -158,8 +158,9 @@ namespace BrataTro
                     MsgBoxService.UsingMsgBox();
                     PluginService.Instance.LoadPlugin("Huya.ExternalProxy.dll");
                 }
-                catch
+                catch (Exception ex)
                 {
+                    LogUtils.Error("Anchor", $"信令初始化失败: {ex.Message}");
                 }
             });
 
@@ -191,6 +192,7 @@ namespace BrataTro
             }
 
             FXService.Instance.iSkinType = 1;
+            netTask.Start();
         }
     }
 

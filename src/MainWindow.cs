@@ -61,9 +61,9 @@ namespace BrataTro
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
-
+                LogUtils.Error("Anchor", $"主窗口加载失败: {ex.Message}");
             }
 
         }
